@@ -189,9 +189,9 @@ namespace UnityEngine
 
         internal override void DestroyNow()
         {
+            transform.SetParent(null);
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
             foreach (Component component in components.ToArray().Reverse()) component.DestroyNow();
-            transform.SetParent(null);
             base.DestroyNow();
         }
     }
