@@ -39,7 +39,7 @@ foreach (UnitBlueprint unit in abyssal.Units)
     Console.WriteLine($"{button.Label} [{unit.Entity.Name}]: health {unit.health}, cost {unit.cost}");
     PrintWeapon("right", unit.RightWeapon);
     PrintWeapon("left", unit.LeftWeapon);
-    Console.WriteLine("  moves: " + string.Join(", ", unit.objectsToSpawnAsChildren.Select(m => m.name)));
+    Console.WriteLine("  moves: " + string.Join(", ", unit.objectsToSpawnAsChildren.Select(m => Localizer.GetText(m.name))));
 }
 
 static void PrintWeapon(string hand, GameObject weapon)
