@@ -1,7 +1,6 @@
 using System.Linq;
 using DM;
 using Landfall.TABS;
-using ObraVel.AssetManagement;
 using ObraVel.TABSSimp;
 using UnityEngine;
 using Xunit;
@@ -62,7 +61,6 @@ namespace ObraVel.Tests
         [Fact]
         public void ImportedModAssetsBecomeMeshesAndIcons()
         {
-            AssetImporter.Initialize();
             Mesh mesh = Resources.FindObjectsOfTypeAll<Mesh>().Single(m => m.name == "Test Crate");
             Assert.Equal(3, mesh.vertices.Length);
             Assert.Equal(2, mesh.subMeshCount);

@@ -2,8 +2,10 @@
 // and the asset loader, blueprints, factions, weapons, projectiles, moves and summons. The game's
 // built-in content is read from GameContent.json beside this file when the database is first asked for.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using DM;
 using UnityEngine;
@@ -96,7 +98,7 @@ namespace Landfall.TABS
             foreach (JsonProperty section in content.RootElement.EnumerateObject())
             {
                 if (section.Name == "icons") continue;
-                System.Collections.IDictionary table = (System.Collections.IDictionary)GetType().GetField(section.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(this);
+                IDictionary table = (IDictionary)GetType().GetField(section.Name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
                 foreach (JsonElement entry in section.Value.EnumerateArray())
                 {
                     Object asset = named[entry.ValueKind == JsonValueKind.String ? entry.GetString() : entry.GetProperty("name").GetString()];
