@@ -680,9 +680,9 @@ namespace ObraVel
 
             //声音
             psychologist.Voice.Alive = "Western Attack Vocals/Pickaxe";
-            psychologist.Voice.Death = "Western Attack Vocals/Pickaxe";
+            psychologist.Voice.Death = "Western Death Vocals/Pickaxe";
             psychologist.Voice.Pitch = 1f;
-            psychologist.internalObject.VocalPathData.Category = "Western Attack Vocals/Pickaxe";
+            psychologist.internalObject.VocalPathData.Category = "Western Attack Vocals";
             psychologist.internalObject.VocalPathData.Effect = "Pickaxe";
             psychologist.internalObject.VocalPathData.EffectPitch = 1f;
             psychologist.internalObject.VocalPathData.EffectVolume = 1f;
