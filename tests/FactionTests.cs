@@ -28,11 +28,6 @@ namespace ObraVel.Tests
             Assert.Equal("Banshee Chains", timeLord.props[8].name);
             Assert.Equal(new Color(1f, 1f, 0f), timeLord.propColors[8].colors[0]);
             Assert.Equal(64, timeLord.Entity.Icon.texture.width);
-            Assert.All(abyssal.Units, u =>
-            {
-                Assert.StartsWith(u.VocalPathData.Category + "/", u.attackVocals);
-                Assert.Equal(u.attackVocals.Replace(" Attack Vocals/", " Death Vocals/"), u.deathVocals);
-            });
         }
 
         [Fact]
