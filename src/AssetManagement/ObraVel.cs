@@ -115,7 +115,7 @@ namespace ObraVel.DeathAura
                 if (other == null || !other.isActiveAndEnabled || other == caster || other.Team == caster.Team || other.data == null || other.data.Dead) continue;
                 Vector3 p = other.data.mainRig != null ? other.data.mainRig.position : other.transform.position;
                 // The distance is compared squared, against 900, to avoid a square root.
-                if ((p - origin).sqrMagnitude <= 30f * 30f) targets.Add(other);
+                if ((p - origin).sqrMagnitude <= AuraRules.Radius * AuraRules.Radius) targets.Add(other);
             }
         }
 
@@ -175,12 +175,12 @@ namespace ObraVel.DeathAura
         }
         private void FixedUpdate()
         {
-            if (unit == null || unit.data == null || unit.data.Dead || unit.data.mainRig == null || Time.time - startTime >= 5f) { Destroy(this); return; }
+            if (unit == null || unit.data == null || unit.data.Dead || unit.data.mainRig == null || Time.time - startTime >= AuraRules.LiftSeconds) { Destroy(this); return; }
             Rigidbody main = unit.data.mainRig;
             // Rises to 3 units above the start over 0.35 s, then holds there until the 5 s limit
             // in FixedUpdate.
             float t = Mathf.Clamp01((Time.time - startTime) / 0.35f);
-            float target = startHeight + 3f * t;
+            float target = startHeight + AuraRules.LiftHeight * t;
             // Spring-damper acceleration toward the target height, clamped to ±60.
             float controlled = Mathf.Clamp(45f * (target - main.position.y) - 12f * main.velocity.y, -60f, 60f);
             foreach (Rigidbody rig in rigs)
@@ -195,10 +195,6 @@ namespace ObraVel.DeathAura
     }
     public static class AuraRules
     {
-        /// <summary>
-        /// Only Interval and TickCount are read elsewhere. Radius, lift values and cooldown are
-        /// repeated as literals in the code that uses them.
-        /// </summary>
         public const float Radius = 30f, Interval = .25f, LiftSeconds = 5f, LiftHeight = 3f, Cooldown = 15f;
         public const int TickCount = 40;
         /// <summary>
@@ -256,7 +252,7 @@ namespace ObraVel.DeathAura
                                 // Only the main cooldown is changed. Range-gated and resetting
                                 // counters are left as they are.
                                 if (condition == null || condition.conditionType != EventCondition.ConditionType.MainCooldown || condition.onlyCountWhenUnitInRange || condition.alwaysResetCounter) continue;
-                                condition.value = 15f; condition.extraRandomCooldown = 0f; cooldownConditions++;
+                                condition.value = AuraRules.Cooldown; condition.extraRandomCooldown = 0f; cooldownConditions++;
                             }
                         }
                 if (cooldownConditions == 0) DeathAuraBootstrap.Log.LogWarning("Death Aura main cooldown not found in prefab."); else DeathAuraBootstrap.Log.LogInfo("Death Aura main cooldown set to 15s; conditions=" + cooldownConditions);
