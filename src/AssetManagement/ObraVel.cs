@@ -256,15 +256,14 @@ namespace ObraVel.DeathAura
                             }
                         }
                 if (cooldownConditions == 0) DeathAuraBootstrap.Log.LogWarning("Death Aura main cooldown not found in prefab."); else DeathAuraBootstrap.Log.LogInfo("Death Aura main cooldown set to 15s; conditions=" + cooldownConditions);
-                System.Reflection.FieldInfo field=typeof(LandfallContentDatabase).GetField("m_combatMoves",System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic), field2=typeof(AssetLoader).GetField("m_nonStreamableAssets",System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic);
-                if (field is null || field2 is null) throw new MissingFieldException("Game database registration fields not found.");
-                System.Collections.Generic.Dictionary<DatabaseID,GameObject> moves = (System.Collections.Generic.Dictionary<DatabaseID,GameObject>)field.GetValue(db.LandfallContentDatabase);
-                System.Collections.Generic.Dictionary<DatabaseID,UnityEngine.Object> assets = (System.Collections.Generic.Dictionary<DatabaseID,UnityEngine.Object>)field2.GetValue(db.AssetLoader);
+                System.Reflection.FieldInfo movesField=typeof(LandfallContentDatabase).GetField("m_combatMoves",System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic), assetsField=typeof(AssetLoader).GetField("m_nonStreamableAssets",System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic);
+                if (movesField is null || assetsField is null) throw new MissingFieldException("Game database registration fields not found.");
+                Dictionary<DatabaseID,GameObject> moves = (Dictionary<DatabaseID,GameObject>)movesField.GetValue(db.LandfallContentDatabase);
+                Dictionary<DatabaseID,UnityEngine.Object> assets = (Dictionary<DatabaseID,UnityEngine.Object>)assetsField.GetValue(db.AssetLoader);
                 if (moves is null || assets is null) return false;
-                GameObject existing; UnityEngine.Object existingAsset;
                 // Re-registering the same prefab is allowed. A different object under the ID stops
                 // registration before anything is written.
-                if ((moves.TryGetValue(id,out existing) && existing!=prefab) || (assets.TryGetValue(id,out existingAsset)&& existingAsset!=prefab)) throw new InvalidOperationException("ID 8500002 is already used by different content; no assets overwritten.");
+                if ((moves.TryGetValue(id,out GameObject existing) && existing!=prefab) || (assets.TryGetValue(id,out UnityEngine.Object existingAsset)&& existingAsset!=prefab)) throw new InvalidOperationException("ID 8500002 is already used by different content; no assets overwritten.");
                 moves[id]=prefab; assets[id]=prefab;
                 // Confirms the database's own lookups now return the prefab.
                 if (db.LandfallContentDatabase.GetCombatMove(id)!=prefab || db.AssetLoader.GetNonStreamableAsset<GameObject>(id)!=prefab || !db.AssetLoader.Exists(id)) throw new InvalidOperationException("Death Aura database read-back failed.");
