@@ -50,7 +50,7 @@ namespace ObraVel.DeathAura
             new Harmony("obravel.deathaura.integrated").CreateClassProcessor(typeof(CustomExplosion)).Patch();
             initialized = true;
             if (!AbilityRegistration.TryRegister()) Log.LogError("Death Aura registration failed; check TMEBundles/deathaura and ID 8500002.");
-            Log.LogInfo("Integrated Death Aura perf-1 initialized: radius 30, interval 0.25, duration 10, lift 5, height 3, cooldown 15; no standalone plugin required.");
+            Log.LogInfo("Integrated Death Aura initialized: radius 30, interval 0.25, duration 10, lift 5, height 3, cooldown 15; no standalone plugin required.");
         }
     }
     [HarmonyPatch(typeof(Explosion), nameof(Explosion.Explode))]
