@@ -1222,15 +1222,15 @@ namespace ObraVel
             Dictionary<DatabaseID, UnityEngine.Object> assets = (Dictionary<DatabaseID, UnityEngine.Object>)typeof(AssetLoader).GetField("m_nonStreamableAssets", flags).GetValue(content.AssetLoader);
             // Only blueprints with mod ID -2 are registered; other blueprints in the bundle stay
             // out of the tables.
-            foreach (UnitBlueprint unit in bundle.LoadAllAssets<UnitBlueprint>()) if (unit.Entity.GUID.m_modID == -2) RegisterTMEAsset(unit, unit.Entity.GUID, units, assets);
+            foreach (UnitBlueprint unit in bundle.LoadAllAssets<UnitBlueprint>()) if (unit.Entity.GUID.m_modID == DatabaseID._LOCAL_CONTENT) RegisterTMEAsset(unit, unit.Entity.GUID, units, assets);
             foreach (Faction faction in bundle.LoadAllAssets<Faction>())
             {
-                if (faction.Entity.GUID.m_modID != -2) continue;
+                if (faction.Entity.GUID.m_modID != DatabaseID._LOCAL_CONTENT) continue;
                 // Roster units are registered before their faction, so they are in the unit table
                 // when the faction entry is added, unless RegisterTMEAsset declined them. The
                 // `!roster` test uses Unity's null check, so a destroyed or unresolved reference
                 // is logged and skipped rather than dereferenced.
-                if (faction.Units != null) foreach (UnitBlueprint roster in faction.Units) { if (!roster) { Debug.LogError("[ObraVel] 派系单位引用缺失: " + faction.name); continue; } if (roster.Entity.GUID.m_modID == -2) RegisterTMEAsset(roster, roster.Entity.GUID, units, assets); }
+                if (faction.Units != null) foreach (UnitBlueprint roster in faction.Units) { if (!roster) { Debug.LogError("[ObraVel] 派系单位引用缺失: " + faction.name); continue; } if (roster.Entity.GUID.m_modID == DatabaseID._LOCAL_CONTENT) RegisterTMEAsset(roster, roster.Entity.GUID, units, assets); }
                 // A faction already in the table is not replaced; RegisterTMEAsset returns false
                 // and the existing entry stays.
                 RegisterTMEAsset(faction, faction.Entity.GUID, factions, assets);
