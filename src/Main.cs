@@ -349,27 +349,27 @@ namespace ObraVel
             wrestler.internalObject.VocalPathData.EffectPitch = 1.2f;
             wrestler.internalObject.VocalPathData.EffectVolume = 1f;
 
-            ModWeapon right = CreateWeapon("摔跤手右手武器", "Minotaur Grab");//近战武器
+            ModWeapon wrestlerRight = CreateWeapon("摔跤手右手武器", "Minotaur Grab");//近战武器
 
-            right.Cooldown = 1f;
-            right.AttackRange = 2f;
-            right.StartCooldown = false;
-            right.Damage = 100f;
+            wrestlerRight.Cooldown = 1f;
+            wrestlerRight.AttackRange = 2f;
+            wrestlerRight.StartCooldown = false;
+            wrestlerRight.Damage = 100f;
 
-            ModWeapon left = CreateWeapon("摔跤手左手武器", "Minotaur Grab"); //近战武器
+            ModWeapon wrestlerLeft = CreateWeapon("摔跤手左手武器", "Minotaur Grab"); //近战武器
 
-            left.Cooldown = 1f;
-            left.AttackRange = 2f;
-            left.StartCooldown = false;
-            left.Damage = 100f;
+            wrestlerLeft.Cooldown = 1f;
+            wrestlerLeft.AttackRange = 2f;
+            wrestlerLeft.StartCooldown = false;
+            wrestlerLeft.Damage = 100f;
 
-            wrestler.RightWeapon = right;
-            wrestler.LeftWeapon = left;
+            wrestler.RightWeapon = wrestlerRight;
+            wrestler.LeftWeapon = wrestlerLeft;
             // TwoHanded is assigned again after the weapons. This false is the value that stands,
             // replacing the true set above.
             wrestler.TwoHanded = false;
-            right.AttackSpeed = 1f;
-            left.AttackSpeed = 1f;
+            wrestlerRight.AttackSpeed = 1f;
+            wrestlerLeft.AttackSpeed = 1f;
 
             wrestler.Clothes.Add("TABG wrestling mask 00", "TABG wrestling outfit 00", "TABG Wrestling boots 00", "Viking belt 002");
             // Index 3 is "Viking belt 002", the last of the four items added.
@@ -522,35 +522,35 @@ namespace ObraVel
             shieldSoldier.Clothes.Add("TABG turkey hat 00", "Renaissance shirt 02", "Fantasy Good chest armor 00", "Fantasy Evil pants 05", "Medieval calf armor 01");
             shieldSoldier.Moves.Add("Aegis Shield", "Lightning Projectile Block", "Slow Walk");
 
-            ModUnit berserker = Abyssal.NewUnit("冰帝");
-            berserker.Icon = LoadEmbeddedSprite("ObraVel.Assets.Sprites.berserker.png");
-            berserker.Health = 1500f;
-            berserker.Cost = 2500;
-            berserker.Size = 1.4f;
-            berserker.Mass = 5f;
-            berserker.Speed = 1f;
-            berserker.TwoHanded = true;
-            berserker.Voice.Alive = "Viking Attack Vocals/Jarl";
-            berserker.Voice.Death = "Viking Death Vocals/Jarl";
-            berserker.Voice.Pitch = 1f;
-            berserker.internalObject.VocalPathData.Category = "Viking Attack Vocals";
-            berserker.internalObject.VocalPathData.Effect = "Jarl";
-            berserker.internalObject.VocalPathData.EffectPitch = 1f;
-            berserker.internalObject.VocalPathData.EffectVolume = 1f;
-            ModWeapon berserkerRight = CreateWeapon("冰帝右手武器", "Ice King Sword");
-            berserkerRight.Cooldown = 0.4f;
-            berserkerRight.AttackRange = 2f;
-            berserkerRight.StartCooldown = false;
-            berserkerRight.Damage = 250f;
-            berserkerRight.AttackSpeed = 1f;
-            berserkerRight.Scale = new Vector3(1.5f, 1.3f, 1.5f);
-            berserker.RightWeapon = berserkerRight;
-            berserker.TwoHanded = true;
-            berserker.Clothes.Add("Ancient scarf 00", "Viking helmet 007", "Viking ullr helmet 00", "Beard and hair 003", "Roman chest armor 00", "Scarecrow shirt", "Vlad pants and shoes 00", "Samurai wrist guard 01", "Viking belt 001");
-            berserker.Moves.Add("Enrage", "Giant Foot Stomp", "Banshee Scream");
+            ModUnit iceEmperor = Abyssal.NewUnit("冰帝");
+            iceEmperor.Icon = LoadEmbeddedSprite("ObraVel.Assets.Sprites.berserker.png");
+            iceEmperor.Health = 1500f;
+            iceEmperor.Cost = 2500;
+            iceEmperor.Size = 1.4f;
+            iceEmperor.Mass = 5f;
+            iceEmperor.Speed = 1f;
+            iceEmperor.TwoHanded = true;
+            iceEmperor.Voice.Alive = "Viking Attack Vocals/Jarl";
+            iceEmperor.Voice.Death = "Viking Death Vocals/Jarl";
+            iceEmperor.Voice.Pitch = 1f;
+            iceEmperor.internalObject.VocalPathData.Category = "Viking Attack Vocals";
+            iceEmperor.internalObject.VocalPathData.Effect = "Jarl";
+            iceEmperor.internalObject.VocalPathData.EffectPitch = 1f;
+            iceEmperor.internalObject.VocalPathData.EffectVolume = 1f;
+            ModWeapon iceEmperorRight = CreateWeapon("冰帝右手武器", "Ice King Sword");
+            iceEmperorRight.Cooldown = 0.4f;
+            iceEmperorRight.AttackRange = 2f;
+            iceEmperorRight.StartCooldown = false;
+            iceEmperorRight.Damage = 250f;
+            iceEmperorRight.AttackSpeed = 1f;
+            iceEmperorRight.Scale = new Vector3(1.5f, 1.3f, 1.5f);
+            iceEmperor.RightWeapon = iceEmperorRight;
+            iceEmperor.TwoHanded = true;
+            iceEmperor.Clothes.Add("Ancient scarf 00", "Viking helmet 007", "Viking ullr helmet 00", "Beard and hair 003", "Roman chest armor 00", "Scarecrow shirt", "Vlad pants and shoes 00", "Samurai wrist guard 01", "Viking belt 001");
+            iceEmperor.Moves.Add("Enrage", "Giant Foot Stomp", "Banshee Scream");
             // Added only when the Ice Emperor call was registered from an embedded bundle;
             // otherwise 冰帝 keeps only the three built-in moves.
-            if (unityIceEmperorCall != null) berserker.Moves.Add(new ModMove(unityIceEmperorCall));
+            if (unityIceEmperorCall != null) iceEmperor.Moves.Add(new ModMove(unityIceEmperorCall));
 
             ModUnit electric = Abyssal.NewUnit("电光人");
             electric.Icon = LoadEmbeddedSprite("ObraVel.Assets.Sprites.dianguangren.png");
@@ -668,24 +668,24 @@ namespace ObraVel
             mop.Moves.Add("Melee Dodge");
 
             // 精神念师
-            ModUnit psychologist = Abyssal.NewUnit("精神念师");
-            psychologist.Icon = LoadEmbeddedSprite("ObraVel.Assets.Sprites.jingshinianshi.png");
-            psychologist.internalObject.damageMultiplier = 2f;
-            psychologist.Health = 1000f;
-            psychologist.Cost = 10000;
-            psychologist.Size = 1f;
-            psychologist.Mass = 2f;
-            psychologist.Speed = 1f;
-            psychologist.TwoHanded = false;
+            ModUnit psychic = Abyssal.NewUnit("精神念师");
+            psychic.Icon = LoadEmbeddedSprite("ObraVel.Assets.Sprites.jingshinianshi.png");
+            psychic.internalObject.damageMultiplier = 2f;
+            psychic.Health = 1000f;
+            psychic.Cost = 10000;
+            psychic.Size = 1f;
+            psychic.Mass = 2f;
+            psychic.Speed = 1f;
+            psychic.TwoHanded = false;
 
             //声音
-            psychologist.Voice.Alive = "Western Attack Vocals/Pickaxe";
-            psychologist.Voice.Death = "Western Death Vocals/Pickaxe";
-            psychologist.Voice.Pitch = 1f;
-            psychologist.internalObject.VocalPathData.Category = "Western Attack Vocals";
-            psychologist.internalObject.VocalPathData.Effect = "Pickaxe";
-            psychologist.internalObject.VocalPathData.EffectPitch = 1f;
-            psychologist.internalObject.VocalPathData.EffectVolume = 1f;
+            psychic.Voice.Alive = "Western Attack Vocals/Pickaxe";
+            psychic.Voice.Death = "Western Death Vocals/Pickaxe";
+            psychic.Voice.Pitch = 1f;
+            psychic.internalObject.VocalPathData.Category = "Western Attack Vocals";
+            psychic.internalObject.VocalPathData.Effect = "Pickaxe";
+            psychic.internalObject.VocalPathData.EffectPitch = 1f;
+            psychic.internalObject.VocalPathData.EffectVolume = 1f;
 
             // 复制亡者的武器预制体
             // 查找亡者单位蓝图（从游戏内获取，不依赖 SetAssetPack）
@@ -696,33 +696,33 @@ namespace ObraVel
                 // CloneAndPoolObject, not to the Banshee blueprint's own weapon reference.
                 GameObject rightWeaponClone = CloneAndPoolObject(bansheeBlueprint.RightWeapon);
                 rightWeaponClone.name = "精神念师右手武器";
-                ModWeapon psychologistRight = new ModWeapon(rightWeaponClone, true);
-                psychologistRight.Cooldown = 0.5f;
-                psychologistRight.AttackRange = 30f;
-                psychologistRight.StartCooldown = false;
-                psychologistRight.Damage = 150f;
-                psychologistRight.AttackSpeed = 1f;
-                psychologistRight.Scale = new Vector3(1f, 1f, 1f);
-                psychologist.RightWeapon = psychologistRight;
+                ModWeapon psychicRight = new ModWeapon(rightWeaponClone, true);
+                psychicRight.Cooldown = 0.5f;
+                psychicRight.AttackRange = 30f;
+                psychicRight.StartCooldown = false;
+                psychicRight.Damage = 150f;
+                psychicRight.AttackSpeed = 1f;
+                psychicRight.Scale = new Vector3(1f, 1f, 1f);
+                psychic.RightWeapon = psychicRight;
             }
 
             if (bansheeBlueprint != null && bansheeBlueprint.LeftWeapon != null)
             {
                 GameObject leftWeaponClone = CloneAndPoolObject(bansheeBlueprint.LeftWeapon);
                 leftWeaponClone.name = "精神念师左手武器";
-                ModWeapon psychologistLeft = new ModWeapon(leftWeaponClone, true);
-                psychologistLeft.Cooldown = 0.5f;
-                psychologistLeft.AttackRange = 30f;
-                psychologistLeft.StartCooldown = false;
-                psychologistLeft.Damage = 150f;
-                psychologistLeft.AttackSpeed = 1f;
-                psychologistLeft.Scale = new Vector3(1f, 1f, 1f);
-                psychologist.LeftWeapon = psychologistLeft;
+                ModWeapon psychicLeft = new ModWeapon(leftWeaponClone, true);
+                psychicLeft.Cooldown = 0.5f;
+                psychicLeft.AttackRange = 30f;
+                psychicLeft.StartCooldown = false;
+                psychicLeft.Damage = 150f;
+                psychicLeft.AttackSpeed = 1f;
+                psychicLeft.Scale = new Vector3(1f, 1f, 1f);
+                psychic.LeftWeapon = psychicLeft;
             }
 
-            psychologist.TwoHanded = false;
+            psychic.TwoHanded = false;
 
-            psychologist.Clothes.Add(
+            psychic.Clothes.Add(
                 "Spooky hood 00",
                 "TABG balaklava 00",
                 "Pattern Mask 02",
@@ -737,34 +737,34 @@ namespace ObraVel
             );
             // Index 2 is "Pattern Mask 02", which gets four colours; 6 is "Samurai wrist guard
             // 01".
-            psychologist.Clothes.List[0].ColorInternal(0, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[1].ColorInternal(0, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[2].ColorInternal(0, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[2].ColorInternal(1, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[2].ColorInternal(2, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[2].ColorInternal(3, Utilities.HexColor("#DFFF00"));
-            psychologist.Clothes.List[3].ColorInternal(0, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[3].ColorInternal(1, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[3].ColorInternal(2, Utilities.HexColor("#333333"));
-            psychologist.Clothes.List[3].ColorInternal(3, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[4].ColorInternal(0, Utilities.HexColor("#333333"));
-            psychologist.Clothes.List[4].ColorInternal(1, Utilities.HexColor("#1A1A1A"));
-            psychologist.Clothes.List[4].ColorInternal(2, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[6].ColorInternal(0, Utilities.HexColor("#333333"));
-            psychologist.Clothes.List[6].ColorInternal(2, Utilities.HexColor("#FF0000"));
-            psychologist.Clothes.List[6].ColorInternal(1, Utilities.HexColor("#DFFF00"));
-            psychologist.Clothes.List[7].ColorInternal(1, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[7].ColorInternal(0, Utilities.HexColor("#000000"));
-            psychologist.Clothes.List[8].ColorInternal(1, Utilities.HexColor("#1A1A1A"));
-            psychologist.Clothes.List[8].ColorInternal(0, Utilities.HexColor("#333333"));
-            psychologist.Clothes.List[9].ColorInternal(0, Utilities.HexColor("#1A1A1A"));
-            psychologist.Clothes.List[10].ColorInternal(0, Utilities.HexColor("#333333"));
+            psychic.Clothes.List[0].ColorInternal(0, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[1].ColorInternal(0, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[2].ColorInternal(0, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[2].ColorInternal(1, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[2].ColorInternal(2, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[2].ColorInternal(3, Utilities.HexColor("#DFFF00"));
+            psychic.Clothes.List[3].ColorInternal(0, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[3].ColorInternal(1, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[3].ColorInternal(2, Utilities.HexColor("#333333"));
+            psychic.Clothes.List[3].ColorInternal(3, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[4].ColorInternal(0, Utilities.HexColor("#333333"));
+            psychic.Clothes.List[4].ColorInternal(1, Utilities.HexColor("#1A1A1A"));
+            psychic.Clothes.List[4].ColorInternal(2, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[6].ColorInternal(0, Utilities.HexColor("#333333"));
+            psychic.Clothes.List[6].ColorInternal(2, Utilities.HexColor("#FF0000"));
+            psychic.Clothes.List[6].ColorInternal(1, Utilities.HexColor("#DFFF00"));
+            psychic.Clothes.List[7].ColorInternal(1, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[7].ColorInternal(0, Utilities.HexColor("#000000"));
+            psychic.Clothes.List[8].ColorInternal(1, Utilities.HexColor("#1A1A1A"));
+            psychic.Clothes.List[8].ColorInternal(0, Utilities.HexColor("#333333"));
+            psychic.Clothes.List[9].ColorInternal(0, Utilities.HexColor("#1A1A1A"));
+            psychic.Clothes.List[10].ColorInternal(0, Utilities.HexColor("#333333"));
 
-            psychologist.Moves.Add("Hover", "Reaper Explosion", "Enrage", "Taekwondo Kick", "Shogun Dodge");
+            psychic.Moves.Add("Hover", "Reaper Explosion", "Enrage", "Taekwondo Kick", "Shogun Dodge");
             // Looked up by ID in the game's combat-move table after DeathAuraBootstrap.Initialize
             // has run. If nothing is found, the unit is built without it.
             GameObject deathAuraMove = ContentDatabase.Instance().LandfallContentDatabase.GetCombatMove(new DatabaseID(DatabaseID._LOCAL_CONTENT, 8500002));
-            if (deathAuraMove != null) psychologist.Moves.Add(new ModMove(deathAuraMove)); else Debug.LogError("[ObraVel] Death Aura 8500002 missing; check embedded deathaura bundle.");
+            if (deathAuraMove != null) psychic.Moves.Add(new ModMove(deathAuraMove)); else Debug.LogError("[ObraVel] Death Aura 8500002 missing; check embedded deathaura bundle.");
 
             //玉面手雷王
             ModUnit grenadeKing = Abyssal.NewUnit("玉面手雷王");
