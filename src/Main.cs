@@ -1698,10 +1698,10 @@ namespace ObraVel
             Debug.Log("[ObraVel] 技能多语言注册成功: Abyssal Summon, FootballCharge, Death Aura, IceEmperor Call");
         }
         /// <summary>
-        /// Argument order is fixed: en, fr, it, de, es, pt, ru, then Chinese in ch, then ja.
+        /// Argument order is fixed: en, fr, it, de, es, pt, ru, zh, ja.
         /// Swapping two arguments files a translation under the wrong language without any error.
         /// </summary>
-        private static void AddLocalization(Dictionary<Localizer.Language, Dictionary<string, string>> localization, string key, string en, string fr, string it, string de, string es, string pt, string ru, string ch, string ja)
+        private static void AddLocalization(Dictionary<Localizer.Language, Dictionary<string, string>> localization, string key, string en, string fr, string it, string de, string es, string pt, string ru, string zh, string ja)
         {
             localization[Localizer.Language.English][key] = en;
             localization[Localizer.Language.French][key] = fr;
@@ -1710,7 +1710,7 @@ namespace ObraVel
             localization[Localizer.Language.Spanish][key] = es;
             localization[Localizer.Language.Portuguese][key] = pt;
             localization[Localizer.Language.Russian][key] = ru;
-            localization[Localizer.Language.Chinese][key] = ch;
+            localization[Localizer.Language.Chinese][key] = zh;
             localization[Localizer.Language.Japanese][key] = ja;
         }
 
